@@ -5,6 +5,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 Scenes.Register();
 SceneManager.LoadScene("TitleScene");
@@ -48,22 +49,22 @@ while (!Application.hasQuit && (line = Console.ReadLine()) != null)
 static void Print()
 {
     Console.WriteLine($"== {SceneManager.activeScene}" + (Application.hasQuit ? ": the game quit" : ""));
-    foreach (TextMeshProUGUI t in UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>())
+    foreach (TextMeshProUGUI t in Object.FindObjectsOfType<TextMeshProUGUI>())
     {
         Console.WriteLine($"text {t.gameObject.name}: \"{t.text}\"");
     }
-    foreach (Image i in UnityEngine.Object.FindObjectsOfType<Image>())
+    foreach (Image i in Object.FindObjectsOfType<Image>())
     {
         Console.WriteLine($"image: {i.sprite?.name}");
     }
-    Console.WriteLine("buttons: " + string.Join(" ", UnityEngine.Object.FindObjectsOfType<Button>().Select(b => b.gameObject.name)));
-    Camera cam = UnityEngine.Object.FindObjectsOfType<Camera>().FirstOrDefault();
+    Console.WriteLine("buttons: " + string.Join(" ", Object.FindObjectsOfType<Button>().Select(b => b.gameObject.name)));
+    Camera cam = Object.FindObjectsOfType<Camera>().FirstOrDefault();
     if (cam != null)
     {
         Color c = cam.backgroundColor;
         Vector3 p = GameObject.FindGameObjectWithTag("Player").transform.position;
         Console.WriteLine($"background: #{(int)(c.r * 255):X2}{(int)(c.g * 255):X2}{(int)(c.b * 255):X2}, player: x {p.x:0.00} y {p.y:0.00}");
-        foreach (EnemyScript e in UnityEngine.Object.FindObjectsOfType<EnemyScript>().Where(e => Mathf.Abs(e.transform.position.y - cam.transform.position.y) <= cam.orthographicSize))
+        foreach (EnemyScript e in Object.FindObjectsOfType<EnemyScript>().Where(e => Mathf.Abs(e.transform.position.y - cam.transform.position.y) <= cam.orthographicSize))
         {
             Console.WriteLine($"wall: gap x {e.transform.position.x}, depth {-e.transform.position.y}");
         }

@@ -155,6 +155,7 @@ public class JobTests
         Assert.False(Showing("SwipeLeft"));
         Assert.False(Showing("SwipeRight"));
         Find<MainMenuScript>().SwipeRight();
+        Find<MainMenuScript>().SwipeLeft();
         Assert.Equal("avatar0", Find<Image>().sprite.name);
         PlayerPrefs.SetInt("HighScore", 25);
         Load("MainMenuScene");
@@ -163,6 +164,8 @@ public class JobTests
         Assert.False(Showing("SwipeRight"));
         Find<MainMenuScript>().SwipeRight();
         Assert.Equal("avatar2", Find<Image>().sprite.name);
+        Click("SwipeLeft");
+        Assert.Equal("avatar1", Find<Image>().sprite.name);
     }
 
     [Fact]
