@@ -88,7 +88,7 @@ public class GameObject : Object
     }
 
     public bool activeSelf { get; private set; } = true;
-    public bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
+    internal bool activeInHierarchy => activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
     public bool active => activeInHierarchy;
     public void SetActive(bool value) => activeSelf = value;
 
