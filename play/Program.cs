@@ -21,7 +21,7 @@ while (!Application.hasQuit && (line = Console.ReadLine()) != null)
     switch (w.FirstOrDefault())
     {
         case "wait" when w.Length == 2 && float.TryParse(w[1], out float seconds):
-            frames = (int)(seconds / Time.deltaTime);
+            frames = (int)Math.Round(seconds / Time.deltaTime);
             break;
         case "key" when w.Length == 2 && Enum.TryParse(w[1], out KeyCode key) && Enum.IsDefined(key):
             Input.PressKey(key);
