@@ -183,7 +183,7 @@ public class Falling : MonoBehaviour
     {
         if (collision.CompareTag("Enemy"))
         {
-            particles.startColor = hsv(hue, 0.8f, 0.5f);
+            particles.startColor = hsl(hue, 0.8f, 0.5f);
             Instantiate(particles, transform.position, Quaternion.identity);
             Instantiate(particles, transform.position, Quaternion.identity);
             Instantiate(particles, transform.position, Quaternion.identity);
@@ -272,7 +272,7 @@ public class Falling : MonoBehaviour
     private void quickSpawn(float randomPosition)
     {
         Vector3 pos = new Vector3((UnityEngine.Random.value > 0.5f ? -4.5f : 4.5f), transform.position.y - UnityEngine.Random.value*2 - randomPosition, 0);
-        Color newColor = hsv(hue, 0.8f, 0.5f);
+        Color newColor = hsl(hue, 0.8f, 0.5f);
         newColor.a = 0.5f;
         particles.startColor = newColor;
         Instantiate(particles, pos, Quaternion.identity);
@@ -285,12 +285,12 @@ public class Falling : MonoBehaviour
         {
             hue -= 360;
         }
-        cam.backgroundColor = hsv(hue, 0.9f, 0.3f);
-        Color obstacleColor = hsv(hue, 0.5f, 0.6f);
+        cam.backgroundColor = hsl(hue, 0.9f, 0.3f);
+        Color obstacleColor = hsl(hue, 0.5f, 0.6f);
         if (score%10 == 0 && score > 0)
         {
             setRotation();
-            particles.startColor = hsv(hue, 0.8f, 0.5f);
+            particles.startColor = hsl(hue, 0.8f, 0.5f);
             Instantiate(particles, transform.position, Quaternion.identity);
         }
         foreach (var item in FindObjectsOfType<SpriteRenderer>())
@@ -299,13 +299,13 @@ public class Falling : MonoBehaviour
         }
         foreach (var item in avatar.GetComponentsInChildren<SpriteRenderer>())
         {
-            item.color = hsv(hue, 0.8f, 0.8f);
+            item.color = hsl(hue, 0.8f, 0.8f);
         }
     }
 
     #region colors
     //hsl to rgb
-    private Color hsv(float hue, float saturation, float lum)
+    private Color hsl(float hue, float saturation, float lum)
     {
         Color col = new Color();
         hue /= 360;
@@ -313,37 +313,37 @@ public class Falling : MonoBehaviour
         float lowerBound = 2 * lum - upperBound;
         float[] rgb = new float[3] { hue + 0.333f, hue, hue - 0.333f};
 
-        col.r = fc(ref rgb[0], upperBound, lowerBound);
-        col.g = fc(ref rgb[1], upperBound, lowerBound);
-        col.b = fc(ref rgb[2], upperBound, lowerBound);
+        col.r = hueToRgb(ref rgb[0], upperBound, lowerBound);
+        col.g = hueToRgb(ref rgb[1], upperBound, lowerBound);
+        col.b = hueToRgb(ref rgb[2], upperBound, lowerBound);
         col.a = 1;
 
         return col;
     }
 
-    private float fc(ref float tempc, float temp1, float temp2)
+    private float hueToRgb(ref float channel, float upperBound, float lowerBound)
     {
-        if (tempc > 1)
+        if (channel > 1)
         {
-            tempc -= 1;
+            channel -= 1;
         }
-        else if (tempc < 0)
+        else if (channel < 0)
         {
-            tempc += 1;
+            channel += 1;
         }
-        if (6 * tempc < 1)
+        if (6 * channel < 1)
         {
-            return temp2 + (temp1 - temp2) * 6 * tempc;
+            return lowerBound + (upperBound - lowerBound) * 6 * channel;
         }
-        if (2 * tempc < 1)
+        if (2 * channel < 1)
         {
-            return temp1;
+            return upperBound;
         }
-        if (3 * tempc < 2)
+        if (3 * channel < 2)
         {
-            return temp2 + (temp1 - temp2) * (0.666f - tempc) * 6;
+            return lowerBound + (upperBound - lowerBound) * (0.666f - channel) * 6;
         }
-        return temp2;
+        return lowerBound;
     }
     #endregion
 
