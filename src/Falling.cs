@@ -44,7 +44,7 @@ public class Falling : MonoBehaviour
         avatar = avatarGO.GetComponent<Transform>();
         particles.textureSheetAnimation.AddSprite(Globals.avatarSprites[Globals.selectedIndex]);
        
-        record = PlayerPrefs.GetInt("HighScore", 0);
+        record = PlayerPrefs.GetInt(Globals.highScoreKey, 0);
         speed = 10;
         setRotation();
         hasAnotherChance = true;
@@ -191,7 +191,7 @@ public class Falling : MonoBehaviour
             Destroy(avatarGO);
             if(score > record)
             {
-                PlayerPrefs.SetInt("HighScore", score);
+                PlayerPrefs.SetInt(Globals.highScoreKey, score);
             }
             endMenu.SetActive(true);
             Globals.playing = false;

@@ -8,8 +8,8 @@ public class Globals : MonoBehaviour
     public static float time = 0;
     public static Sprite[] avatarSprites = null;
     public static GameObject[] avatarGameObjects = null;
-    public static string highScorePlaceholderString = "HighScore";
-    public static string selectedAvatar = "SelectedIndex";
+    public static string highScoreKey = "HighScore";
+    public static string selectedAvatarKey = "SelectedIndex";
     public static int selectedIndex;
 
     public Sprite[] avatarSpritesL;
@@ -47,6 +47,6 @@ public class Globals : MonoBehaviour
 
     public static void updateIndex() //reload selected avatar index from saved prefs
     {
-        selectedIndex = PlayerPrefs.GetInt(selectedAvatar, 0);
+        selectedIndex = PlayerPrefs.GetInt(selectedAvatarKey, 0);
     }
 }

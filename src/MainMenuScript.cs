@@ -15,8 +15,8 @@ public class MainMenuScript : MonoBehaviour
 
     void Awake()
     {
-        index = PlayerPrefs.GetInt(Globals.selectedAvatar, 0);//get selected avatar index
-        hs = PlayerPrefs.GetInt(Globals.highScorePlaceholderString, 0);//check highscore
+        index = PlayerPrefs.GetInt(Globals.selectedAvatarKey, 0);//get selected avatar index
+        hs = PlayerPrefs.GetInt(Globals.highScoreKey, 0);//check highscore
         if (hs > 0)
         {
             text.text = "Top: " + hs.ToString();
@@ -70,7 +70,7 @@ public class MainMenuScript : MonoBehaviour
     private void ShowImage()
     {
         image.sprite = Globals.avatarSprites[index];
-        PlayerPrefs.SetInt(Globals.selectedAvatar, index);//save current avatar index
+        PlayerPrefs.SetInt(Globals.selectedAvatarKey, index);//save current avatar index
         Globals.updateIndex();
     }
 
