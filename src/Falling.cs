@@ -232,7 +232,7 @@ public class Falling : MonoBehaviour
     {
         if (score > record)
         {
-            text.transform.localScale = Vector3.Lerp(new Vector3(1, 1, 1), new Vector3(1.5f, 1.5f, 2), UnityEngine.Mathf.Abs(Mathf.Sin(transform.position.y/1.5f)));
+            text.transform.localScale = Vector3.Lerp(new Vector3(1, 1, 1), new Vector3(1.5f, 1.5f, 2), Mathf.Abs(Mathf.Sin(transform.position.y/1.5f)));
         }
     }
 
@@ -459,10 +459,10 @@ public class Falling : MonoBehaviour
             }
         }
     }
-    public void callbackLoadGame(ShowResult so)
+    public void callbackLoadGame(ShowResult result)
     {
     }
-    public void callbackLoadMenu(ShowResult so)
+    public void callbackLoadMenu(ShowResult result)
     {
     }
 

@@ -21,8 +21,7 @@ public class AdManager : MonoBehaviour
     {
         if (Monetization.IsReady(video))
         {
-            ShowAdPlacementContent ad = null;
-            ad = Monetization.GetPlacementContent(video) as ShowAdPlacementContent;
+            ShowAdPlacementContent ad = Monetization.GetPlacementContent(video) as ShowAdPlacementContent;
 
             if (ad != null)
             {
