@@ -269,9 +269,9 @@ public class Falling : MonoBehaviour
         }
     }
 
-    private void quickSpawn(float randomPosition)
+    private void quickSpawn(float depth)
     {
-        Vector3 pos = new Vector3((UnityEngine.Random.value > 0.5f ? -4.5f : 4.5f), transform.position.y - UnityEngine.Random.value*2 - randomPosition, 0);
+        Vector3 pos = new Vector3((UnityEngine.Random.value > 0.5f ? -4.5f : 4.5f), transform.position.y - UnityEngine.Random.value*2 - depth, 0);
         Color newColor = hsl(hue, 0.8f, 0.5f);
         newColor.a = 0.5f;
         particles.startColor = newColor;
